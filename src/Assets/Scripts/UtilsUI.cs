@@ -1,0 +1,69 @@
+using UnityEngine;
+
+public class UtilsUI : MonoBehaviour {
+  public static Vector2 getTouchPos(string state=null) {
+    Vector2 touchPos = new Vector2(-1.0f, -1.0f);
+
+    if (Settings.isDesktopPlatform()) {
+      if (state == null && Input.GetMouseButton(0)) {
+        touchPos = Input.mousePosition;
+      }
+      else if (state == "down" && Input.GetMouseButtonDown(0)) {
+        touchPos = Input.mousePosition;
+      }
+      else if (state == "up" && Input.GetMouseButtonUp(0)) {
+        touchPos = Input.mousePosition;
+      }
+    }
+    else {
+      if (Input.touches.Length == 1) {
+        Touch touch = Input.touches[0];
+        if (state == null && (touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)) {
+          touchPos = touch.position;
+        }
+        else if (state == "down" && touch.phase == TouchPhase.Began) {
+          touchPos = touch.position;
+        }
+        else if (state == "up" && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)) {
+          touchPos = touch.position;
+        }
+      }
+    }
+
+    return touchPos;
+  }
+
+  public static string getTouchState() {
+    string touchState = null;
+    if (Settings.isDesktopPlatform()) {
+      if (Input.GetMouseButtonDown(0)) {
+        touchState = "down";
+      }
+      else if (Input.GetMouseButtonUp(0)) {
+        touchState = "up";
+      }
+    }
+    else {
+      if (Input.touches.Length == 1) {
+        Touch touch = Input.touches[0];
+        if (touch.phase == TouchPhase.Began) {
+          touchState = "down";
+        }
+        else if (touch.phase == TouchPhase.Ended) {
+          touchState = "up";
+        }
+      }
+    }
+
+    return touchState;
+  }
+
+	// Use this for initialization
+	void Start () {
+  }
+	
+	// Update is called once per frame
+	void Update () {
+	  
+	}
+}
