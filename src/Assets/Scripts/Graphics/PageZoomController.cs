@@ -221,12 +221,13 @@ public class PageZoomController : MonoBehaviour {
 				return;
 
 			if (Input.touches.Length == 2 && appUIComp.touchesAreInsideThePage()) {
+				float viewHeight, viewWidth;
 				if (zoomMode == false) {
 					zoomMode			= true;
 					zoomStartPosition	= (Input.touches[0].position + Input.touches[1].position) / 2f;
 
-					float viewHeight	= Camera.main.orthographicSize * 2f;
-					float viewWidth		= viewHeight * ((float)Screen.width / (float)Screen.height);
+					viewHeight	= Camera.main.orthographicSize * 2f;
+					viewWidth		= viewHeight * ((float)Screen.width / (float)Screen.height);
 					zoomTarget			= new Vector2();
 					zoomTarget.x		= Camera.main.transform.position.x + ((zoomStartPosition.x / Screen.width - 0.5f) * viewWidth);
 					zoomTarget.y		= Camera.main.transform.position.y + ((zoomStartPosition.y / Screen.height - 0.5f) * viewHeight);
@@ -247,8 +248,8 @@ public class PageZoomController : MonoBehaviour {
 					newCameraOSize = Settings.cameraMinOrthographicSize;
 				}
 
-				float viewHeight			= newCameraOSize * 2f;
-				float viewWidth				= viewHeight * ((float)Screen.width / (float)Screen.height);
+				viewHeight			= newCameraOSize * 2f;
+				viewWidth				= viewHeight * ((float)Screen.width / (float)Screen.height);
 				Vector2 centerPosition		= (Input.touches[0].position + Input.touches[1].position) / 2f;
 				float dragXOffset			= -(centerPosition.x - zoomStartPosition.x);
 				float worldXOffset			= dragXOffset / Screen.width * viewWidth;
