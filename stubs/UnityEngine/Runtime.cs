@@ -81,7 +81,8 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static string persistentDataPath = Directory.CreateDirectory(Path.Combine(
-			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "Intricate Coloring")).FullName;
+			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create),
+			"unity3d", "Intricate Coloring")).FullName;
 
 		public static void Quit()
 		{
