@@ -32,11 +32,14 @@ public abstract class PlayerTest : IDisposable
 		Directory.Delete(folder, true);
 	}
 
-	// starts the player and closes the title screen with its Start button
+	// starts the player and closes the title screen
 	protected void StartGame(params string[] options)
 	{
 		Player.Start(options);
-		Run(Settings.isDesktopPlatform() ? "click 500 700" : "touch 500 700", "release");
+		if (Settings.isDesktopPlatform())
+			Run("key Return");
+		else
+			Run("touch 500 700", "release");
 	}
 
 	// runs the player's commands; gives what they printed
