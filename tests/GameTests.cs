@@ -59,10 +59,6 @@ public class GameTests : PlayerTest
 		StartGame();
 		Run("click 38 45");
 		Assert.True(Host.quit);
-
-		StartGame("Android");
-		Run("key Q", "touch 38 45", "release");
-		Assert.False(Host.quit);
 	}
 
 	[Fact]

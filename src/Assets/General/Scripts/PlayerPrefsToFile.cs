@@ -274,9 +274,9 @@ public static class PlayerPrefsToFile
 						int key_index = line.IndexOf(key); // Getting start index of key 
 
 						//index of "STRING_VALUE| " = (starting_index_of_key) + (key_length) + 1
-						int index = key_index + key.Length + 1; //This is where the value starts
+						int index = key_index + key.Length + 2; //This is where the value starts
 
-						string value = line.Substring(index, line.Length - key.Length - 1); // Our string value
+						string value = line.Substring(index, line.Length - key.Length - 2); // Our string value
 						return value;
 					}
 				}
