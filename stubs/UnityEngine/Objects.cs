@@ -163,7 +163,6 @@ namespace UnityEngine
 		public void SetFloat(string property, float value) { properties[property] = value; }
 		public void SetColor(string property, Color value) { properties[property] = value; }
 		public float GetFloat(string property) { return properties.TryGetValue(property, out object v) ? (float)v : 0f; }
-		public Color GetColor(string property) { return properties.TryGetValue(property, out object v) ? (Color)v : Color.clear; }
 	}
 
 	public class MeshRenderer : Component

@@ -14,8 +14,7 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		RGB24 = 3,
-		RGBA32 = 4
+		RGB24 = 3
 	}
 
 	public class Texture2D : Texture
