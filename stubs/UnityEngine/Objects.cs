@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -142,10 +143,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject o in Host.objects)
-					if (o.GetComponent<Camera>() != null)
-						return o.GetComponent<Camera>();
-				return null;
+				return Host.objects.Select(o => o.GetComponent<Camera>()).FirstOrDefault(camera => camera != null);
 			}
 		}
 

@@ -138,10 +138,7 @@ namespace UnityEngine
 		// the engine as it is before the player starts: no scene, time 0, no input
 		public static void Reset()
 		{
-			foreach (GameObject o in objects.ToArray())
-				Object.Destroy(o);
-			invokes.Clear();
-			coroutines.Clear();
+			UnloadScene();
 			scenes.Clear();
 			sceneToLoad = -1;
 			quit = false;
@@ -159,11 +156,16 @@ namespace UnityEngine
 		// destroys the old scene's objects and builds the one registered under that index
 		public static void LoadScene(int index)
 		{
+			UnloadScene();
+			scenes[index]();
+		}
+
+		private static void UnloadScene()
+		{
 			foreach (GameObject o in objects.ToArray())
 				Object.Destroy(o);
 			invokes.Clear();
 			coroutines.Clear();
-			scenes[index]();
 		}
 
 		public static void Frame()
