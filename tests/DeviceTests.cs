@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -11,10 +12,19 @@ public class DeviceTests : PlayerTest
 	public void PrintSendsTheVisiblePageToThePrinter()
 	{
 		StartGame();
-		Run("click 649 724", "click 649 724", "key P");
+		Run("click 649 724", "click 649 724");
+		long pinned = PinnedObjects();
+		Run("key P");
+		Assert.Equal(pinned, PinnedObjects()); // the pixels are freed after the print
 		byte[] print = File.ReadAllBytes(Path.Combine(folder, "page_3.ppm"));
 		Assert.Equal("P6\n844 588\n255\n", System.Text.Encoding.ASCII.GetString(print, 0, 15));
 		Assert.Equal(15 + 844 * 588 * 3, print.Length);
+	}
+
+	private static long PinnedObjects()
+	{
+		GC.Collect();
+		return GC.GetGCMemoryInfo().PinnedObjectsCount;
 	}
 
 	[Fact]

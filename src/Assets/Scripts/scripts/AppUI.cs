@@ -834,7 +834,11 @@ public class AppUI : MonoBehaviour {
 				Color[] pixels = tex.GetPixels();
 				var ptr = GCHandle.Alloc (pixels, GCHandleType.Pinned);
 				Debug.Log ("Send image to printer");
-				doPrintImage (currentPageNumber, (System.IntPtr)(ptr.AddrOfPinnedObject ()), pixels.Length, pwidth, pheight);
+				try {
+					doPrintImage (currentPageNumber, (System.IntPtr)(ptr.AddrOfPinnedObject ()), pixels.Length, pwidth, pheight);
+				} finally {
+					ptr.Free ();
+				}
 			}
 
 		} catch (System.Exception) {
