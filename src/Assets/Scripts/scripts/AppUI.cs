@@ -299,7 +299,7 @@ public class AppUI : MonoBehaviour {
 		pageZoomController.handleEvents(); 
 	}
 
-	private bool tmpVisible;
+	private bool popupWasVisible;
 
 
 
@@ -311,15 +311,15 @@ public class AppUI : MonoBehaviour {
 		}
 		
 		if (popupUIComp.isPopupVisible()) {
-			tmpVisible = true;
+			popupWasVisible = true;
 			return;
 		}
 		
-		if (tmpVisible) {
+		if (popupWasVisible) {
 			if (Input.touches.Length > 0) {
 				return;
 			} else {
-				tmpVisible = false;
+				popupWasVisible = false;
 			}
 		}
 
@@ -351,11 +351,11 @@ public class AppUI : MonoBehaviour {
 		ptReal.y = Screen.height-ptReal.y;
 		if (tAntiAliased != null && ptReal.x != -1 && pageRect.Contains(ptReal) && !planeFillComponent.isProcessingFill) {
 			
-			float ws = Camera.main.orthographicSize * 2.0f;
-			float hs = ws * ((float)Screen.width / (float)Screen.height);
+			float viewHeight = Camera.main.orthographicSize * 2.0f;
+			float viewWidth = viewHeight * ((float)Screen.width / (float)Screen.height);
 			Vector2 pSel = new Vector2();
-			pSel.x = (float)(Camera.main.transform.position.x + (point.x / Screen.width - 0.5) * hs);
-			pSel.y = (float)(Camera.main.transform.position.y + (point.y / Screen.height - 0.5) * ws);
+			pSel.x = (float)(Camera.main.transform.position.x + (point.x / Screen.width - 0.5) * viewWidth);
+			pSel.y = (float)(Camera.main.transform.position.y + (point.y / Screen.height - 0.5) * viewHeight);
 			
 			int tx = (int)(((float)(pSel.x / (bgComponent.transform.localScale.x * 10.0f) + 0.5)) * tAntiAliased.width);
 			int ty = (int)(((float)(pSel.y / (bgComponent.transform.localScale.z * 10.0f) + 0.5)) * tAntiAliased.height);
@@ -417,11 +417,11 @@ public class AppUI : MonoBehaviour {
 		ptReal.y = Screen.height-ptReal.y;
 		if (tAntiAliased != null && ptReal.x != -1 && pageRect.Contains(ptReal) && !planeFillComponent.isProcessingFill) {
 			
-			float ws = Camera.main.orthographicSize * 2.0f;
-			float hs = ws * ((float)Screen.width / (float)Screen.height);
+			float viewHeight = Camera.main.orthographicSize * 2.0f;
+			float viewWidth = viewHeight * ((float)Screen.width / (float)Screen.height);
 			Vector2 pSel = new Vector2();
-			pSel.x = (float)(Camera.main.transform.position.x + (point.x / Screen.width - 0.5) * hs);
-			pSel.y = (float)(Camera.main.transform.position.y + (point.y / Screen.height - 0.5) * ws);
+			pSel.x = (float)(Camera.main.transform.position.x + (point.x / Screen.width - 0.5) * viewWidth);
+			pSel.y = (float)(Camera.main.transform.position.y + (point.y / Screen.height - 0.5) * viewHeight);
 			
 			int tx = (int)(((float)(pSel.x / (bgComponent.transform.localScale.x * 10.0f) + 0.5)) * tAntiAliased.width);
 			int ty = (int)(((float)(pSel.y / (bgComponent.transform.localScale.z * 10.0f) + 0.5)) * tAntiAliased.height);
