@@ -197,8 +197,8 @@ public class AppUI : MonoBehaviour {
 			visPageRect = new Rect();
 			visPageRect.x = 90;
 			visPageRect.y = 90;
-			visPageRect.width = 844;
-			visPageRect.height = 588;
+			visPageRect.width = Settings.pageWidth;
+			visPageRect.height = Settings.pageHeight;
 			// convert image coordinates to screen coordinates 
 			visPageRect.x = appRect.x + visPageRect.x / backgroundTexture.width * appRect.width;
 			visPageRect.y = appRect.y + visPageRect.y / backgroundTexture.height * appRect.height;
@@ -813,8 +813,8 @@ public class AppUI : MonoBehaviour {
 				int fullHeight = Screen.height;
 				
 				Camera cam = Camera.main;
-				RenderTexture prevRenderTexture = new RenderTexture(fullWidth, fullHeight, 32);
-				cam.targetTexture = prevRenderTexture;
+				RenderTexture renderTexture = new RenderTexture(fullWidth, fullHeight, 32);
+				cam.targetTexture = renderTexture;
 				
 				int px = (int)(visPageRect.x / Screen.width * fullWidth);
 				int py = (int)(visPageRect.y / Screen.height * fullHeight);
@@ -825,19 +825,19 @@ public class AppUI : MonoBehaviour {
 				Texture2D tex = new Texture2D( pwidth, pheight, TextureFormat.RGB24, false );
 				
 				cam.Render();
-				RenderTexture.active = prevRenderTexture;
+				RenderTexture.active = renderTexture;
 				tex.ReadPixels(new Rect(px, py, pwidth, pheight), 0, 0);
 				cam.targetTexture = null;
 				RenderTexture.active = null;
-				Destroy(prevRenderTexture);
+				Destroy(renderTexture);
 
 				Color[] pixels = tex.GetPixels();
-				var ptr = GCHandle.Alloc (pixels, GCHandleType.Pinned);
+				var pixelsHandle = GCHandle.Alloc (pixels, GCHandleType.Pinned);
 				Debug.Log ("Send image to printer");
 				try {
-					doPrintImage (currentPageNumber, (System.IntPtr)(ptr.AddrOfPinnedObject ()), pixels.Length, pwidth, pheight);
+					doPrintImage (currentPageNumber, pixelsHandle.AddrOfPinnedObject (), pixels.Length, pwidth, pheight);
 				} finally {
-					ptr.Free ();
+					pixelsHandle.Free ();
 				}
 			}
 
