@@ -373,8 +373,7 @@ public class PopupUI : MonoBehaviour
 			uiButtonIterEnd = 12;
 		}
 
-		Vector2 pos = UtilsUI.getTouchPos(null);
-		Vector2 touchPos = new Vector2(pos.x, pos.y);
+		Vector2 touchPos = UtilsUI.getTouchPos(null);
 
         touchPos.y = Screen.height - touchPos.y;
 

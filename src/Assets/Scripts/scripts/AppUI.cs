@@ -464,8 +464,7 @@ public class AppUI : MonoBehaviour {
 		for (int i = 1; i <= 2; i++) {
 			if (Input.touches.Length >= i) { // touch exists
 				// convert point
-				Vector2 point = Input.touches[i-1].position;
-				Vector2 ptReal = new Vector2(point.x, point.y);
+				Vector2 ptReal = Input.touches[i-1].position;
 				ptReal.y = Screen.height-ptReal.y;
 				
 				if (!pageRect.Contains(ptReal)) { // touch is outside the page
@@ -563,16 +562,13 @@ public class AppUI : MonoBehaviour {
 	void OnGUI() {
 
 		GUI.DrawTexture(appRect, backgroundTexture);
-		Vector2 pt = UtilsUI.getTouchPos();
-		Vector2 ptReal = new Vector2(pt.x, pt.y);
+		Vector2 ptReal = UtilsUI.getTouchPos();
 		ptReal.y = Screen.height-ptReal.y;
 
-		Vector2 ptDown = UtilsUI.getTouchPos("down");
-		Vector2 ptDownReal = new Vector2(ptDown.x, ptDown.y);
+		Vector2 ptDownReal = UtilsUI.getTouchPos("down");
 		ptDownReal.y = Screen.height-ptDownReal.y;
 		
-		Vector2 ptUp = UtilsUI.getTouchPos("up");
-		Vector2 ptUpReal = new Vector2(ptUp.x, ptUp.y);
+		Vector2 ptUpReal = UtilsUI.getTouchPos("up");
 		ptUpReal.y = Screen.height-ptUpReal.y;
 
 
