@@ -149,8 +149,8 @@ public class PopupUI : MonoBehaviour
 		var backGroundPlane = GameObject.Find("PlaneBackground");
 		bgComponent = backGroundPlane.GetComponent<BackgroundComponent>();
 
-		var _planeFillGOject = GameObject.Find("PlaneFill");
-		planeFillComponent = _planeFillGOject.GetComponent<PlaneFillComponent>();
+		var planeFillObject = GameObject.Find("PlaneFill");
+		planeFillComponent = planeFillObject.GetComponent<PlaneFillComponent>();
 	}
 
 	void OnEnable()
@@ -289,10 +289,10 @@ public class PopupUI : MonoBehaviour
 		Rect rect;
 
 		rect = new Rect();
-		rect.x = (float)x;
-		rect.y = (float)y;
-		rect.width = (float)width;
-		rect.height = (float)height;
+		rect.x = x;
+		rect.y = y;
+		rect.width = width;
+		rect.height = height;
 
 		rect.x = appRect.x + (rect.x / Settings.appWidth) * appRect.width;
 		rect.y = appRect.y + (rect.y / Settings.appHeight) * appRect.height;

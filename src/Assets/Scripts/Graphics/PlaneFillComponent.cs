@@ -131,7 +131,7 @@ public class PlaneFillComponent : MonoBehaviour {
 
 		planeFillMesh.material	= Resources.Load<Material>("Materials/FillMaterial");
 		planeFillMesh.material.SetFloat("_MaskRadius", 0f);
-		Texture2D empty = Resources.Load<Texture2D>("Pages/empty") as Texture2D;
+		Texture2D empty = Resources.Load<Texture2D>("Pages/empty");
 		planeFillMesh.material.mainTexture = empty;
 		isProcessingFill = false;
 		isErasing = false;
