@@ -81,21 +81,18 @@ public class SavePageImage : MonoBehaviour
 		}
 		else if (superSize != 1)
 		{
-			int ccWidth = Screen.width;
-			int ccHeigh = Screen.height;
-
-			ccWidth = (int)(Screen.width * superSize);
-			ccHeigh = (int)(Screen.height * superSize);
-			RenderTexture tempRT = new RenderTexture(ccWidth, ccHeigh, 24);
+			int captureWidth = (int)(Screen.width * superSize);
+			int captureHeight = (int)(Screen.height * superSize);
+			RenderTexture tempRT = new RenderTexture(captureWidth, captureHeight, 24);
 
 			Camera.main.targetTexture = tempRT;
-			int width = Mathf.RoundToInt(ccWidth * 0.824218750F);
-			int height = Mathf.RoundToInt(ccHeigh * 0.765625f);
+			int width = Mathf.RoundToInt(captureWidth * 0.824218750F);
+			int height = Mathf.RoundToInt(captureHeight * 0.765625f);
 			Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
 			Camera.main.Render();
 			RenderTexture.active = tempRT;
-			float leftSide = 0.087890625f * ccWidth;
-			float bottomSide = 0.1171875f * ccHeigh;
+			float leftSide = 0.087890625f * captureWidth;
+			float bottomSide = 0.1171875f * captureHeight;
 			tex.ReadPixels(new Rect(leftSide, bottomSide, width, height), 0, 0);
             Camera.main.targetTexture = null;
 			RenderTexture.active = null; // added to avoid errors 
@@ -112,16 +109,14 @@ public class SavePageImage : MonoBehaviour
 	{
 		if (grab)
 		{
-			int ccWidth = Screen.width;
-			int ccHeigh = Screen.height;
+			int captureWidth = Screen.width;
+			int captureHeight = Screen.height;
 			grab = false;
-			ccWidth = Screen.width;
-			ccHeigh = Screen.height;
-			int width = Mathf.RoundToInt(ccWidth * 0.824218750F);
-			int height = Mathf.RoundToInt(ccHeigh * 0.765625f);
+			int width = Mathf.RoundToInt(captureWidth * 0.824218750F);
+			int height = Mathf.RoundToInt(captureHeight * 0.765625f);
 			Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
-			float leftSide = 0.087890625f * ccWidth;
-			float bottomSide = 0.1171875f * ccHeigh;
+			float leftSide = 0.087890625f * captureWidth;
+			float bottomSide = 0.1171875f * captureHeight;
 			tex.ReadPixels(new Rect(leftSide, bottomSide, width, height), 0, 0);
 			WriteDataToDevice(tex);
 			Destroy(tex);
