@@ -48,12 +48,12 @@ public class TextureFloodFill : MonoBehaviour {
     Vector2 actualPoint = new Vector2(mouseX, mouseY);
     float actualDistance = 0;
 	  for (int i=0; i<Settings.pageHeight; ++i) {
-      int idx2 = i*Settings.pageWidth;
+      int rowStart = i*Settings.pageWidth;
 
       actualPoint.y = i;
 
       for (int j=0; j<Settings.pageWidth; ++j) {
-        Color col = filledTextureColors[j + idx2];
+        Color col = filledTextureColors[j + rowStart];
         if (col.r == oldColor.r && col.g == oldColor.g && col.b == oldColor.b && col.a == oldColor.a) {
           actualPoint.x = j;
 
@@ -66,7 +66,7 @@ public class TextureFloodFill : MonoBehaviour {
             }
           }
 
-          bc.pictureColors[j + idx2] = fillColor;
+          bc.pictureColors[j + rowStart] = fillColor;
         }
       }
     }
